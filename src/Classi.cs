@@ -130,3 +130,11 @@ public static class Parser {
     }
 }
 #endregion
+
+#region BEAT
+[System.Serializable]
+public class ClasseBeat {
+    public bool[] beat1;
+    public bool[] beat2;
+}
+#endregion
