@@ -593,6 +593,7 @@ public class Controller : Singleton<Controller> {
 		if (IsSaveGameCraccato())
 		{
 			PunizioneCraccato();
+			return;
 		}
 
 		if (saveFileEncoded.Length <= 0)

@@ -796,6 +796,13 @@ public class GameController : MonoBehaviour
     }
 
     public void Pausa(){
+        pausa = !pausa;
+        if(pausa){
+            previousTimeScale = Time.timeScale;
+            Time.timeScale = 0;
+        } else{
+            Time.timeScale = previousTimeScale;
+        }
     }
 
     /// <summary>

@@ -11,15 +11,21 @@ public class TransizioniUI : MonoBehaviour
 
 	void OnEnable()
 	{
-		Appari();
+		Entrata();
 	}
 
+	// Mostra il pannello, anche se nascosto con l'alpha del CanvasGroup
 	public void Appari()
 	{
 		if (GetComponent<CanvasGroup>())
 		{
 			GetComponent<CanvasGroup>().alpha = 1;
 		}
+		Entrata();
+	}
+
+	private void Entrata()
+	{
 		LeanTween.cancel(gameObject);
 		transform.localScale = Vector3.zero;
 		LeanTween.scale(gameObject, Vector3.one, tempoTransizione).setEase(LeanTweenType.easeInOutCirc).setIgnoreTimeScale(true);

@@ -97,6 +97,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             componenti.Add(c);
+            if (Engine.scenaInCostruzione != null) Clone.ValoriEditor(c);
             if (c is MonoBehaviour mb && activeInHierarchy) Engine.Sveglia(mb);
             return c;
         }
@@ -193,6 +194,8 @@ namespace UnityEngine
         public const float FrameTime = 1f / 60f;
 
         internal static Scene ScenaPerNuoviOggetti() => scenaInCostruzione ?? SceneManager.attiva ?? Scene.Asset;
+        /// <summary>The root objects of the scenes, in the order they were made.</summary>
+        public static GameObject[] Roots() => tutti.Where(g => !g.destroyed && g.transform.parent == null && g.scena != Scene.Asset).ToArray();
         internal static IEnumerable<GameObject> Oggetti() => tutti.Where(g => !g.destroyed && g.scene != Scene.Asset).ToList();
 
         /// <summary>Objects made inside this call belong to no scene: prefab assets, never woken or updated.</summary>
@@ -465,6 +468,19 @@ namespace UnityEngine
         }
 
         static readonly object Salta = new object();
+
+        /// <summary>What the editor gives a component added to a scene: serialized fields never null.</summary>
+        internal static void ValoriEditor(Component c)
+        {
+            foreach (FieldInfo f in CampiSerializzati(c.GetType()))
+            {
+                if (f.GetValue(c) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(c, "");
+                else if (f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute)) && !f.FieldType.IsAbstract)
+                    f.SetValue(c, Activator.CreateInstance(f.FieldType, true));
+            }
+        }
 
         internal static IEnumerable<FieldInfo> CampiSerializzati(Type t)
         {

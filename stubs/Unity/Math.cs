@@ -157,6 +157,7 @@ namespace UnityEngine
     {
         public Keyframe[] keys;
         public WrapMode preWrapMode, postWrapMode;
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public float Evaluate(float t)
