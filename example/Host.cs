@@ -113,10 +113,13 @@ public static class Host
 		}
 	}
 
-	/// <summary>L'oggetto attivo con quel nome o percorso che sta più in alto (l'ultimo disegnato)</summary>
+	/// <summary>L'oggetto attivo con quel nome o percorso che sta più in alto (l'ultimo disegnato), o l'n-esimo con NOME#n</summary>
 	public static GameObject Trova<T>(string nome)
 	{
-		return Engine.Roots().SelectMany(Attivi).LastOrDefault(o => (Percorso(o) == nome || Percorso(o).EndsWith("/" + nome)) && o.GetComponent<T>() != null);
+		string[] parti = nome.Split('#');
+		List<GameObject> trovati = Engine.Roots().SelectMany(Attivi).Where(o => (Percorso(o) == parti[0] || Percorso(o).EndsWith("/" + parti[0])) && o.GetComponent<T>() != null).ToList();
+		int indice = parti.Length > 1 ? int.Parse(parti[1]) - 1 : trovati.Count - 1;
+		return indice >= 0 && indice < trovati.Count ? trovati[indice] : null;
 	}
 
 	static string Click(string nome)
@@ -245,8 +248,9 @@ public static class Host
 		}
 		if (oggetto.GetComponent<Bottone>() is Bottone bottone)
 		{
-			string etichetta = oggetto.GetComponentInChildren<Text>() is Text t && t.gameObject != oggetto && t.text.Length > 0 ? ": " + t.text : "";
-			return "[" + Nome(oggetto) + etichetta + (bottone.attivo ? "" : " disabled") + (oggetto.GetComponent<ElementoShop>() is ElementoShop elemento ? " " + elemento.scrittaNomeArticolo.text + (elemento.aloneEquipaggiamento.activeSelf ? " equipped" : "") : "") + "]";
+			string etichetta = string.Join(" ", Attivi(oggetto).Skip(1).Select(o => o.GetComponent<Text>() ? o.GetComponent<Text>().text : o.GetComponent<TMP_Text>() ? o.GetComponent<TMP_Text>().text : "").Where(t => t.Length > 0));
+			etichetta = etichetta.Length > 0 ? ": " + etichetta : "";
+			return "[" + Nome(oggetto) + etichetta + (bottone.attivo ? "" : " disabled") + (oggetto.GetComponent<ElementoShop>() is ElementoShop elemento && elemento.equipaggiato ? " equipped" : "") + "]";
 		}
 		if (oggetto.GetComponent<RigaLeaderboard>() is RigaLeaderboard riga)
 		{

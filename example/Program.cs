@@ -10,6 +10,8 @@ public static class Program
 	public static void Main()
 	{
 		PlayerPrefs.FilePath = Path.Combine(Environment.CurrentDirectory, "PlayerPrefs.txt");
+		ServerGioco server = ServerGioco.Avvia();
+		ScenaMenu.urlServer = server.Url;
 		Host.Avvia();
 		Console.Write(Host.Schermo());
 		string riga;
