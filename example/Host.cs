@@ -194,9 +194,20 @@ public static class Host
 		GameController gioco = UnityEngine.Object.FindObjectOfType<GameController>();
 		if (gioco && gioco.inizializzato)
 		{
-			testo.AppendLine($"level {gioco.livello}: distance {gioco.playerTrans.position.z:F1} of {gioco.numeroOstacoli * gioco.movimentoInAvanti}, scale {gioco.playerTrans.localScale.z:F2}, combo {gioco.combo}, steps {gioco.passiFatti}, rings angle {gioco.containerOstacoli.localEulerAngles.z:F0}, spin {gioco.scriptRotazione[0].rotazione.z:F0}{(gioco.vinto ? ", won" : "")}{(gioco.controllerLivelloManager.pausa ? ", paused" : "")}");
+			testo.AppendLine($"level {gioco.livello}: distance {gioco.playerTrans.position.z:F1} of {gioco.numeroOstacoli * gioco.movimentoInAvanti}, scale {gioco.playerTrans.localScale.z:F2}, combo {gioco.combo}, steps {gioco.passiFatti}, next ring's gap at {AngoloVarco(gioco):F0} deg from you, spin {gioco.scriptRotazione[0].rotazione.z:F0}{(gioco.vinto ? ", won" : "")}{(gioco.controllerLivelloManager.pausa ? ", paused" : "")}");
 		}
 		return testo.ToString();
+	}
+
+	/// <summary>Di quanto il varco del prossimo anello è girato rispetto al giocatore, da -180 a 180</summary>
+	public static float AngoloVarco(GameController gioco)
+	{
+		if (gioco.ostacoli == null || gioco.passiFatti >= gioco.ostacoli.Length || !gioco.ostacoli[gioco.passiFatti])
+		{
+			return 0;
+		}
+		float angolo = gioco.ostacoli[gioco.passiFatti].transform.eulerAngles.z;
+		return angolo > 180 ? angolo - 360 : angolo;
 	}
 
 	static IEnumerable<GameObject> Pannelli(GameObject radice)

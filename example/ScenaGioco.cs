@@ -31,7 +31,7 @@ public static class ScenaGioco
 		gioco.controllerLivelloManager = manager;
 		gioco.numeroOstacoli = 8;
 		gioco.bpm = 0.25f;
-		gioco.velocitaIngrandimento = 1.5f;
+		gioco.velocitaIngrandimento = 1;
 		gioco.distanzaRaycast = 1;
 		gioco.layerMaskMia = 1 << LayerOstacoli;
 		gioco.coloriSfondo = new[] { new Color(0.1f, 0.3f, 0.6f), Color.white, new Color(0.8f, 0.2f, 0.3f), Color.black, new Color(0.2f, 0.6f, 0.3f) };

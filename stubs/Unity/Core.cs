@@ -209,7 +209,11 @@ namespace UnityEngine
         /// <summary>Destroys every object and restarts time, as a fresh start of the player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in tutti.ToList()) go.destroyed = true;
+            foreach (GameObject go in tutti.ToList())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.componenti) c.destroyed = true;
+            }
             tutti.Clear(); coroutine.Clear(); startInCoda.Clear(); contatti.Clear();
             LeanTween.tweens.Clear();
             SceneManager.Reset();
