@@ -211,7 +211,7 @@ public class LorrariaChat : Singleton<LorrariaChat>
 
     private void CambiaScritta(string messaggio)
     {
-        if (scrittaDomanda.IsActive())
+        if (scrittaDomanda.gameObject.activeSelf)
         {
             scrittaDomanda.text = messaggio;
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class SalvataggioTest : Ambiente
+public class SalvataggioTest : Partita
 {
     static Controller NuovoController()
     {
@@ -33,5 +33,32 @@ public class SalvataggioTest : Ambiente
         Assert.Equal(new[] { true, false, true }, d.skin);
         Assert.Equal(new[] { false, true }, d.aiuti);
         Assert.Equal(new[] { false, true }, d.aiutiEquipaggiati);
+    }
+
+    [Fact]
+    public void UnSalvataggioManomessoVieneCancellatoENonCaricato()
+    {
+        ConNome("Anna");
+        string salvato = PlayerPrefs.GetString("saveFile");
+        PlayerPrefs.SetString("saveFile", C.Encode64(C.Decode64(salvato.Split('*')[0]).Replace("<soldi>0</soldi>", "<soldi>99999</soldi>")) + "*" + salvato.Split('*')[1]);
+        PlayerPrefs.Save();
+
+        Riavvia();
+        Assert.Contains("Hacker noob.", log.ToString());
+        Assert.Equal(0, C.soldi);
+        Assert.Equal("", C.nomeGiocatore);
+        Assert.True(C.activity_InserisciNome.activeSelf);
+        Assert.DoesNotContain("99999", C.Decode64(PlayerPrefs.GetString("saveFile").Split('*')[0]));
+    }
+
+    [Fact]
+    public void UnArraySalvatoPiuCortoSiCompletaConFalse()
+    {
+        Controller c = NuovoController();
+        string corto = c.Encode64("<skin>1_1</skin>\n<aiuti>1</aiuti>\n");
+        PlayerPrefs.SetString("saveFile", corto + "*" + c.Sha1(corto));
+        c.Carica();
+        Assert.Equal(new[] { true, true, false }, c.skin);
+        Assert.Equal(new[] { true, false }, c.aiuti);
     }
 }
