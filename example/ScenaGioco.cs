@@ -95,8 +95,8 @@ public static class ScenaGioco
 		gioco.prefabOstacoli = new GameObject[VarchiPrefab.Length];
 		for (int i = 0; i < VarchiPrefab.Length; i++)
 		{
-			int varco = VarchiPrefab[i];
-			gioco.prefabOstacoli[i] = Engine.AsPrefab(() => Anello(varco));
+			int indice = i;
+			gioco.prefabOstacoli[i] = Engine.AsPrefab(() => Anello(indice));
 		}
 
 		// Tocco su tutto lo schermo, lontano dagli anelli
@@ -131,9 +131,10 @@ public static class ScenaGioco
 	}
 
 	/// <summary>Un anello di spicchi attorno all'asse, senza quelli del varco in basso</summary>
-	static GameObject Anello(int varco)
+	static GameObject Anello(int indice)
 	{
-		GameObject anello = Oggetto("Anello" + varco);
+		GameObject anello = Oggetto("Anello" + indice);
+		int varco = VarchiPrefab[indice];
 		for (int i = 0; i < Spicchi; i++)
 		{
 			// Lo spicchio 0 è in basso (270 gradi); il varco è centrato lì
@@ -147,7 +148,7 @@ public static class ScenaGioco
 			spicchio.layer = LayerOstacoli;
 			spicchio.transform.localPosition = new Vector3(RaggioAnello * (float)System.Math.Cos(radianti), RaggioAnello * Mathf.Sin(radianti), OffsetCorpoAnello);
 			spicchio.transform.localRotation = Quaternion.Euler(0, 0, angolo);
-			spicchio.Con<BoxCollider>().size = new Vector3(0.6f, 2 * Mathf.PI * RaggioAnello / Spicchi, 0.5f);
+			spicchio.Con<BoxCollider>().size = new Vector3(1.2f, 2 * Mathf.PI * RaggioAnello / Spicchi, 0.5f);
 		}
 		return anello;
 	}

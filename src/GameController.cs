@@ -299,7 +299,7 @@ public class GameController : MonoBehaviour
                 LeanTween.scale(ostacoli[passiFatti + 4], Vector3.one * 0.12f, tempoMovimento);
         }
 
-        for (int i = passiFatti + 4; i < ostacoli.Length; i++)
+        for (int i = passiFatti + 5; i < ostacoli.Length; i++)
         {
             LeanTween.cancel(ostacoli[i]);
             LeanTween.scale(ostacoli[i], Vector3.zero, tempoMovimento);
