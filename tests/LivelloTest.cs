@@ -5,16 +5,6 @@ using Xunit;
 
 public class LivelloTest : Partita
 {
-    GameController G => Object.FindObjectOfType<GameController>();
-
-    void Gioca(int livello = 1, int skin = 0)
-    {
-        ConNome();
-        C.livello = livello;
-        C.skinEquipaggiata = skin;
-        Cmd("click Gioca", "wait 3");
-    }
-
     /// <summary>Stops the spin and turns the rings so the next one's gap faces the player.</summary>
     void Punta(bool sulVarco = true)
     {

@@ -32,6 +32,24 @@ public abstract class Partita : Ambiente
         Cmd("type Nome " + nome, "click InserisciNome/Ok", "wait 0.5");
     }
 
+    protected GameController G => Object.FindObjectOfType<GameController>();
+
+    protected void Gioca(int livello = 1, int skin = 0)
+    {
+        ConNome();
+        C.livello = livello;
+        C.skinEquipaggiata = skin;
+        Cmd("click Gioca", "wait 3");
+    }
+
+    /// <summary>Plays the level loaded with the rings out of the way, to its end-of-level menu.</summary>
+    protected void VinciLivello()
+    {
+        G.SetAiutoInvincibile(true);
+        while (!G.vinto) Cmd("tap", "wait 1.5");
+        Cmd("wait 1.5");
+    }
+
     protected string Cmd(params string[] righe) => string.Concat(righe.Select(Host.Esegui));
 
     protected static T Trova<T>(string nome) where T : Component => Host.Trova<T>(nome).GetComponent<T>();

@@ -147,8 +147,9 @@ public class ServerGioco : IDisposable
             case "PendantMoney.php":
             {
                 Giocatore g = Trova(f["id"]);
-                int monete = g?.moneteInAttesa ?? 0;
-                if (g != null) g.moneteInAttesa = 0;
+                if (g == null) return "Errore: giocatore sconosciuto";
+                int monete = g.moneteInAttesa;
+                g.moneteInAttesa = 0;
                 return monete.ToString();
             }
             case "Suggerimenti.php":
