@@ -230,6 +230,16 @@ public static class Host
 		{
 			yield break;
 		}
+		if (oggetto.name == "Viewport" && oggetto.transform.parent.parent.GetComponent<ScrollRectPooling>() is ScrollRectPooling lista)
+		{
+			// Come la maschera della viewport: le righe dentro, dall'alto in basso
+			RectTransform vista = (RectTransform)oggetto.transform;
+			foreach (RigaLeaderboard riga in oggetto.GetComponentsInChildren<RigaLeaderboard>().Where(r => r.scrittaPosizione.text.Length > 0 && System.Math.Abs(r.transform.position.y - vista.position.y) < vista.sizeDelta.y / 2).OrderByDescending(r => r.transform.position.y))
+			{
+				yield return Elemento(riga.gameObject);
+			}
+			yield break;
+		}
 		for (int i = 0; i < oggetto.transform.childCount; i++)
 		{
 			GameObject figlio = oggetto.transform.GetChild(i).gameObject;

@@ -16,6 +16,15 @@ public static class ScenaLeaderboard
 		controller.leaderboardPrefab = Engine.AsPrefab(() => Prefab(controller));
 	}
 
+	/// <summary>Un rettangolo ancorato all'altezza ancoraY del genitore (0 in basso, 1 in alto)</summary>
+	static RectTransform Ancorato(string nome, Transform genitore, float ancoraY, float y)
+	{
+		RectTransform rect = Ui(nome, genitore, 500, 0).GetComponent<RectTransform>();
+		rect.anchorMin = rect.anchorMax = new Vector2(0.5f, ancoraY);
+		rect.anchoredPosition = new Vector2(0, y);
+		return rect;
+	}
+
 	static GameObject Prefab(Controller controller)
 	{
 		GameObject radice = Ui("Leaderboard", null, 720, 1280);
@@ -37,24 +46,24 @@ public static class ScenaLeaderboard
 		manager.indicatoreLoading = Ui("Caricamento", radice.transform, 500, AltezzaViewport).GetComponent<RectTransform>();
 		Scritta("Testo", manager.indicatoreLoading, "Loading...", "Caricamento...", "Loading...");
 
-		// La viewport; il container parte dal bordo superiore
+		// La viewport; bordi ancorati in alto e in basso, il container appeso al bordo superiore
 		RectTransform viewport = Ui("Viewport", contenuto.transform, 500, AltezzaViewport).GetComponent<RectTransform>();
 		pooling.viewportLeaderBoard = viewport;
-		pooling.bordoSuperiore = Ui("BordoSuperiore", viewport, 500, 1, 0, AltezzaViewport / 2).GetComponent<RectTransform>();
-		pooling.bordoInferiore = Ui("BordoInferiore", viewport, 500, 1, 0, -AltezzaViewport / 2).GetComponent<RectTransform>();
-		GameObject ancora = Ui("Ancora", viewport, 500, 0, 0, AltezzaViewport / 2 - AltezzaRiga / 2);
-		GameObject container = Ui("Container", ancora.transform, 500, 0);
-		pooling.container = container.transform;
-		pooling.bordoSuperioreAnchored = Ui("BordoSuperioreAnchored", container.transform, 500, 1).GetComponent<RectTransform>();
-		pooling.bordoInferioreAnchored = Ui("BordoInferioreAnchored", container.transform, 500, 1).GetComponent<RectTransform>();
-		// Il fondo del container: la lista è lunga quanto i giocatori
-		pooling.fondoContainer = Ui("FondoContainer", container.transform, 500, 1, 0, -1000000).GetComponent<RectTransform>();
+		pooling.bordoSuperiore = Ancorato("BordoSuperiore", viewport, 1, 0);
+		pooling.bordoInferiore = Ancorato("BordoInferiore", viewport, 0, 0);
+		RectTransform container = Ancorato("Container", Ancorato("Ancora", viewport, 1, -AltezzaRiga / 2), 1, 0);
+		container.pivot = new Vector2(0.5f, 1);
+		pooling.container = container;
+		pooling.bordoSuperioreAnchored = Ancorato("BordoSuperioreAnchored", container, 1, 0);
+		pooling.bordoInferioreAnchored = Ancorato("BordoInferioreAnchored", container, 1, 0);
+		pooling.fondoContainer = Ancorato("FondoContainer", container, 0, 0);
 		pooling.gapRighe = Gap;
 		pooling.particellaInerzia = Oggetto("ParticellaInerzia", contenuto.transform).transform;
 		pooling.curvaInerzia = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.3f, 0.7f), new Keyframe(1, 1));
 
 		// La riga base, copiata per la pool
-		GameObject riga = Ui("Riga", container.transform, 480, AltezzaRiga);
+		GameObject riga = Ancorato("Riga", container, 1, 0).gameObject;
+		riga.GetComponent<RectTransform>().sizeDelta = new Vector2(480, AltezzaRiga);
 		RigaLeaderboard scriptRiga = riga.Con<RigaLeaderboard>();
 		scriptRiga.sfondo = riga.Con<Image>();
 		scriptRiga.sfondo.color = new Color(0.2f, 0.2f, 0.3f);

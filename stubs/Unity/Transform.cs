@@ -7,7 +7,8 @@ namespace UnityEngine
     {
         internal Transform genitore;
         internal readonly List<Transform> figli = new List<Transform>();
-        public Vector3 localPosition;
+        internal Vector3 posizioneLocale;
+        public virtual Vector3 localPosition { get => posizioneLocale; set => posizioneLocale = value; }
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
@@ -69,7 +70,7 @@ namespace UnityEngine
 
         internal virtual void CopiaIn(Transform t)
         {
-            t.localPosition = localPosition; t.localRotation = localRotation; t.localScale = localScale;
+            t.posizioneLocale = posizioneLocale; t.localRotation = localRotation; t.localScale = localScale;
         }
 
         internal static void DiventaRect(GameObject go)
@@ -84,18 +85,29 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>anchoredPosition is the pivot's offset from the anchor point (the middle of anchorMin and
+    /// anchorMax) in the parent's rect, whose own pivot sets where its rect lies.</summary>
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+
+        Vector3 Scarto()
+        {
+            if (!(genitore is RectTransform p)) return Vector3.zero;
+            Vector2 ancora = (anchorMin + anchorMax) * 0.5f;
+            return new Vector3((ancora.x - p.pivot.x) * p.sizeDelta.x, (ancora.y - p.pivot.y) * p.sizeDelta.y, 0);
+        }
+        public override Vector3 localPosition { get => posizioneLocale + Scarto(); set => posizioneLocale = value - Scarto(); }
         public Vector2 anchoredPosition
         {
-            get => new Vector2(localPosition.x, localPosition.y);
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
+            get => new Vector2(posizioneLocale.x, posizioneLocale.y);
+            set => posizioneLocale = new Vector3(value.x, value.y, posizioneLocale.z);
         }
         internal override void CopiaIn(Transform t)
         {
             base.CopiaIn(t);
-            if (t is RectTransform r) r.sizeDelta = sizeDelta;
+            if (t is RectTransform r) (r.sizeDelta, r.anchorMin, r.anchorMax, r.pivot) = (sizeDelta, anchorMin, anchorMax, pivot);
         }
     }
 }
