@@ -119,29 +119,13 @@ public static class ScenaMenuActivities
 		controller.activity_Registrati = registratiActivity;
 		Entra(registrati.callbackTap, controller, registratiActivity);
 		Activity_Registrati scriptRegistrati = registratiActivity.Con<Activity_Registrati>();
-		scriptRegistrati.inputFieldMail = Campo("Mail", registratiActivity.transform);
-		scriptRegistrati.inputFieldPassword = Campo("Password", registratiActivity.transform);
-		UnityEventTools.AddVoidPersistentListener(scriptRegistrati.inputFieldMail.onValueChanged, scriptRegistrati.ValidateField);
-		UnityEventTools.AddVoidPersistentListener(scriptRegistrati.inputFieldPassword.onValueChanged, scriptRegistrati.ValidateField);
-		Bottone okRegistrati = Pulsante("Ok", registratiActivity.transform, "OK", "OK");
-		Esci(okRegistrati.callbackTap, controller, registratiActivity);
-		UnityEventTools.AddPersistentListener(okRegistrati.callbackTap, scriptRegistrati.SignUp);
-		okRegistrati.gameObject.SetActive(false);
-		scriptRegistrati.pulsanteOk = okRegistrati.gameObject;
+		(scriptRegistrati.inputFieldMail, scriptRegistrati.inputFieldPassword, scriptRegistrati.pulsanteOk) = Modulo(controller, registratiActivity, scriptRegistrati.ValidateField, scriptRegistrati.SignUp);
 
 		GameObject loginActivity = Activity("Login", "Accedi", "Log in");
 		controller.activity_Login = loginActivity;
 		Entra(login.callbackTap, controller, loginActivity);
 		Activity_Login scriptLogin = loginActivity.Con<Activity_Login>();
-		scriptLogin.inputFieldMail = Campo("Mail", loginActivity.transform);
-		scriptLogin.inputFieldPassword = Campo("Password", loginActivity.transform);
-		UnityEventTools.AddVoidPersistentListener(scriptLogin.inputFieldMail.onValueChanged, scriptLogin.ValidateField);
-		UnityEventTools.AddVoidPersistentListener(scriptLogin.inputFieldPassword.onValueChanged, scriptLogin.ValidateField);
-		Bottone okLogin = Pulsante("Ok", loginActivity.transform, "OK", "OK");
-		Esci(okLogin.callbackTap, controller, loginActivity);
-		UnityEventTools.AddPersistentListener(okLogin.callbackTap, scriptLogin.Login);
-		okLogin.gameObject.SetActive(false);
-		scriptLogin.pulsanteOk = okLogin.gameObject;
+		(scriptLogin.inputFieldMail, scriptLogin.inputFieldPassword, scriptLogin.pulsanteOk) = Modulo(controller, loginActivity, scriptLogin.ValidateField, scriptLogin.Login);
 
 		// Suggerimenti
 		GameObject feedbackActivity = Activity("Feedback", "Suggerimenti", "Feedback");
@@ -219,6 +203,20 @@ public static class ScenaMenuActivities
 		controller.scrittaNomeGiocatoreSharing = Scritta("Nome", sharing.transform);
 		Pulsante("Chiudi", sharing.transform, "Chiudi", "Close", controller.EsciSharingSet);
 		controller.overlayActivity = Ui("Overlay", canvasSharing.transform, 720, 1280, 0, 0, false);
+	}
+
+	/// <summary>Mail, password e OK (nascosto finché i campi non sono validi) di registrazione e login</summary>
+	static (TMP_InputField, TMP_InputField, GameObject) Modulo(Controller controller, GameObject activity, UnityEngine.Events.UnityAction valida, UnityEngine.Events.UnityAction invia)
+	{
+		TMP_InputField mail = Campo("Mail", activity.transform);
+		TMP_InputField password = Campo("Password", activity.transform);
+		UnityEventTools.AddVoidPersistentListener(mail.onValueChanged, valida);
+		UnityEventTools.AddVoidPersistentListener(password.onValueChanged, valida);
+		Bottone ok = Pulsante("Ok", activity.transform, "OK", "OK");
+		Esci(ok.callbackTap, controller, activity);
+		UnityEventTools.AddPersistentListener(ok.callbackTap, invia);
+		ok.gameObject.SetActive(false);
+		return (mail, password, ok.gameObject);
 	}
 
 	static GameObject Popup(Controller controller, string nome, string ita, string eng)
