@@ -18,7 +18,6 @@ namespace UnityEngine
         string nome = "";
 
         public virtual string name { get => nome; set => nome = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         static bool Vivo(Object o) => !(o is null) && !o.destroyed;
@@ -74,7 +73,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => attivo;
         public bool activeInHierarchy => !destroyed && attivo && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
         public Scene scene => transform.root.gameObject.scena;
 
         public T GetComponent<T>()
@@ -83,7 +81,6 @@ namespace UnityEngine
             return default;
         }
         public T[] GetComponents<T>() => componenti.Where(c => !c.destroyed).OfType<T>().ToArray();
-        public Component GetComponent(Type type) => componenti.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T GetComponentInChildren<T>()
         {
             foreach (GameObject go in transform.Discendenti()) { T t = go.GetComponent<T>(); if (t != null) return t; }
@@ -127,7 +124,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
@@ -166,7 +162,6 @@ namespace UnityEngine
             return Engine.AvviaCoroutine(this, routine);
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.finita = true; }
-        public void StopAllCoroutines() { foreach (Coroutine c in Engine.coroutine) if (c.owner == this) c.finita = true; }
     }
 
     public class YieldInstruction { }

@@ -24,8 +24,6 @@ namespace UnityEngine.Events
         }
         internal List<Chiamata> persistenti = new List<Chiamata>();
 
-        public int GetPersistentEventCount() => persistenti.Count;
-
         internal void Aggiungi(Delegate d, bool conArgomento, object argomento)
         {
             if (!(d.Target is Object bersaglio)) throw new ArgumentException("A persistent listener needs a UnityEngine.Object target.");
@@ -60,7 +58,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> ascoltatori = new List<UnityAction>();
         public void AddListener(UnityAction call) => ascoltatori.Add(call);
-        public void RemoveListener(UnityAction call) => ascoltatori.Remove(call);
         public void RemoveAllListeners() => ascoltatori.Clear();
         public void Invoke()
         {
@@ -74,7 +71,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> ascoltatori = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => ascoltatori.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => ascoltatori.Remove(call);
         public void RemoveAllListeners() => ascoltatori.Clear();
         public void Invoke(T0 arg0)
         {
@@ -94,7 +90,6 @@ namespace UnityEditor.Events
         public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object
             => unityEvent.Aggiungi(call, true, argument);
         public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) => unityEvent.Aggiungi(call, true, argument);
-        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) => unityEvent.Aggiungi(call, true, argument);
         public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) => unityEvent.Aggiungi(call, true, argument);
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float timeSinceLevelLoad => time - caricamento;
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1;
-        public static int frameCount => Engine.frame;
         static float caricamento;
         internal static void Avanza(float dt) { unscaledDeltaTime = dt; deltaTime = dt * timeScale; time += deltaTime; unscaledTime += dt; }
         internal static void LivelloCaricato() => caricamento = time;
@@ -37,8 +36,8 @@ namespace UnityEngine
         public static void Break() { }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { English = 10, Italian = 21, Unknown = 42 }
+    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
+    public enum SystemLanguage { English = 10, Italian = 21 }
 
     public static class Application
     {
@@ -52,14 +51,14 @@ namespace UnityEngine
         public static void Quit() { Debug.Output.WriteLine("Application.Quit"); QuitRequested = true; }
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
     public static class Screen
     {
         public static int width = 720, height = 1280;
         public static int sleepTimeout;
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, A = 97, R = 114, S = 115, UpArrow = 273, DownArrow = 274, Return = 13 }
+    public enum KeyCode { None = 0, Escape = 27, A = 97, R = 114, S = 115, UpArrow = 273 }
 
     public static class Input
     {
@@ -254,7 +253,6 @@ namespace UnityEngine
         public Color color = Color.white;
         readonly Dictionary<string, Color> colori = new Dictionary<string, Color>();
         public void SetColor(string nameID, Color value) => colori[nameID] = value;
-        public Color GetColor(string nameID) => colori.TryGetValue(nameID, out Color c) ? c : Color.black;
     }
 
     public class CanvasGroup : Component { public float alpha = 1; }

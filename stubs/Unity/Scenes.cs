@@ -91,7 +91,6 @@ namespace UnityEngine.SceneManagement
         internal static readonly Scene Asset = new Scene("<asset>");
         public string name { get; }
         internal Scene(string name) { this.name = name; }
-        public bool isLoaded => SceneManager.caricate.Contains(this);
     }
 
     public static class SceneManager
@@ -105,7 +104,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>Host: a scene by name, its build index the order of registration, built in code.</summary>
         public static void RegisterScene(string name, Action build) { registrate.RemoveAll(s => s.nome == name); registrate.Add((name, build)); }
         public static Scene GetActiveScene() => attiva;
-        public static int sceneCount => caricate.Count;
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Carica(sceneName, mode).allowSceneActivation = true;
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadScene(registrate[sceneBuildIndex].nome, mode);

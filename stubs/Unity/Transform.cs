@@ -65,7 +65,7 @@ namespace UnityEngine
             set => localRotation = genitore == null ? value : Quaternion.Inverse(genitore.rotation) * value;
         }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
         internal virtual void CopiaIn(Transform t)
