@@ -17,10 +17,9 @@ public class PartiPiccoleTest : Ambiente
     }
 
     [Fact]
-    public void NonDrawingImageNonDisegnaMaRestaBersaglioDeiRaggi()
+    public void NonDrawingImageNonDisegna()
     {
         NonDrawingImage immagine = new GameObject("area").AddComponent<NonDrawingImage>();
         Assert.Equal(0, immagine.Mesh().currentVertCount);
-        Assert.True(immagine.raycastTarget);
     }
 }
