@@ -43,17 +43,18 @@ public class Touchable : MonoBehaviour
 			}
 			callbackPremuto.Invoke(tocco);
 		}
-		else if (Input.GetMouseButton(0))
-		{
-			tocco.delta = posizione - tocco.posizioneWorld;
-			tocco.posizioneWorld = posizione;
-			callbackTrascinato.Invoke(tocco);
-		}
 		else
 		{
 			tocco.delta = posizione - tocco.posizioneWorld;
 			tocco.posizioneWorld = posizione;
-			callbackRilasciato.Invoke(tocco);
+			if (Input.GetMouseButton(0))
+			{
+				callbackTrascinato.Invoke(tocco);
+			}
+			else
+			{
+				callbackRilasciato.Invoke(tocco);
+			}
 		}
 	}
 }

@@ -12,8 +12,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] Color colore = Color.white;
         public virtual Color color { get => colore; set => colore = value; }
-        public bool raycastTarget = true;
-        public bool IsActive() => isActiveAndEnabled;
         public virtual void SetMaterialDirty() { }
         public virtual void SetVerticesDirty() { }
         protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); vh.AddQuad(); }
