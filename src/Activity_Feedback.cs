@@ -48,8 +48,8 @@ public class Activity_Feedback : MonoBehaviour{
     /// </summary>
     private IEnumerator SubmitSuggestionCoroutine(){
         Singleton<InternetManager>.Instance.SubmitSuggestion(inputFieldFeedback.text);
-        pulsanteOk.SetActive(false);
         inputFieldFeedback.text = testoRingraziamento;
+        pulsanteOk.SetActive(false);
         yield return new WaitForSecondsRealtime(1f);
         Singleton<Controller>.Instance.EsciActivity(Singleton<Controller>.Instance.activity_Feedback);
         Singleton<Controller>.Instance.EntraActivity(Singleton<Controller>.Instance.activity_MainMenu);

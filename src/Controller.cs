@@ -631,6 +631,7 @@ public class Controller : Singleton<Controller> {
 		saveFileEncoded = save;
 		Carica(true);
 		Salva();
+		AggiornaScritteSoldi();
 		SetScrittaFineLivello();
 	}
 

@@ -73,6 +73,7 @@ public class GameController : MonoBehaviour
     public Animation animatorMesh;
     public Animation animatorIndicatoreCombo;
     Coroutine coroutineBulletTime;
+    Coroutine coroutineCameraShake;
     public bool tapQueue = false;
     public int combo = 0;
     public GameObject bloccoCombo;
@@ -748,7 +749,7 @@ public class GameController : MonoBehaviour
         if(bulletTime){
             StopCoroutine(coroutineBulletTime);
         }
-        StartCoroutine(CoroutineCameraShake());
+        coroutineCameraShake = StartCoroutine(CoroutineCameraShake());
         telecamera.fieldOfView += 1;
         LeanTween.value(telecamera.gameObject, telecamera.fieldOfView, fovIniziale, bpm * 5).setOnUpdate((float value) => {
             telecamera.fieldOfView = value;
@@ -798,10 +799,16 @@ public class GameController : MonoBehaviour
     public void Pausa(){
         pausa = !pausa;
         if(pausa){
-            previousTimeScale = Time.timeScale;
+            // Ferma bullet time e hit stop in corso, che altrimenti cambierebbero la scala del tempo durante la pausa.
+            if(bulletTime){
+                StopCoroutine(coroutineBulletTime);
+            }
+            if(coroutineCameraShake != null){
+                StopCoroutine(coroutineCameraShake);
+            }
             Time.timeScale = 0;
         } else{
-            Time.timeScale = previousTimeScale;
+            Time.timeScale = 1;
         }
     }
 

@@ -122,6 +122,7 @@ public class LorrariaChat : Singleton<LorrariaChat>
         {
             case PromptType.Valuta:
                 objRisposta1.GetComponent<Bottone>().callbackTap = callbackValutaNo;
+                objRisposta2.GetComponent<Bottone>().callbackTap = callbackValutaSi;
                 break;
             default:
                 Debug.Log("Prompt vuoto!");

@@ -237,8 +237,8 @@ public class ScrollRectPooling : MonoBehaviour, IDragHandler, IEndDragHandler, I
     {
         float altezzaPool = viewportLeaderBoard.sizeDelta.y;
 
-        // E.g. a 400 high viewport and 90 per row gives 5 pooled rows.
-        numeroRighePool = Mathf.CeilToInt(altezzaPool / (altezzaRigaConGap));
+        // The visible rows plus one above and one below: e.g. a 400 high viewport and 90 per row gives 7 pooled rows.
+        numeroRighePool = Mathf.CeilToInt(altezzaPool / (altezzaRigaConGap)) + 2;
 
         oggettiPool = new GameObject[numeroRighePool];
         scriptPool = new RigaLeaderboard[numeroRighePool];

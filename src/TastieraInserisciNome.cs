@@ -248,7 +248,7 @@ public class TastieraInserisciNome : MonoBehaviour
 		// This is a toggle, so calling it when shift is already off turns it on.
 		maiusc = !maiusc;
 		
-		if(!maiusc)
+		if(!maiusc && !blocMaiusc)
 		{
 			Minuscole();
 		}

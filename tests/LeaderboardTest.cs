@@ -30,7 +30,7 @@ public class LeaderboardTest : Partita
     {
         ServerGioco.Giocatore io = ApriComeGiocatore(30);
         Assert.Equal((60, 30), (Rete.numeroGiocatoriLeaderboard, Rete.posizioneGiocatore));
-        Assert.Equal(Enumerable.Range(25, 9), Righe());
+        Assert.Equal(Enumerable.Range(23, 11), Righe());
         RigaLeaderboard mia = Lista.GetComponentsInChildren<RigaLeaderboard>().Single(r => r.posizione == 29);
         Assert.Equal(("30", io.nome, io.punteggio.ToString(), "skin" + io.avatar), (mia.scrittaPosizione.text, mia.scrittaNome.text, mia.scrittaPunteggio.text, mia.immagineAvatar.sprite.name));
         Assert.Equal(Manager.coloreNomeGiocatore, mia.sfondo.color);
@@ -38,15 +38,15 @@ public class LeaderboardTest : Partita
         Assert.True(Rete.leaderboardCompleta[55].posizione < 0);
 
         Cmd("drag Leaderboard 3000", "wait 3");
-        Assert.True(Lista.posizioneRigaInAlto >= 50);
-        Assert.Equal(Enumerable.Range(Lista.posizioneRigaInAlto, 9), Righe());
+        Assert.True(Lista.posizioneRigaInAlto >= 48);
+        Assert.Equal(Enumerable.Range(Lista.posizioneRigaInAlto, 11), Righe());
         Assert.Equal(55, Rete.leaderboardCompleta[55].posizione);
         Assert.Equal(Rete.leaderboardCompleta[55].nome, Lista.GetComponentsInChildren<RigaLeaderboard>().Single(r => r.posizione == 55).scrittaNome.text);
 
         Cmd("drag Leaderboard -300", "wait 2");
         int[] righe = Righe();
         Assert.True(righe[0] < 51);
-        Assert.Equal(Enumerable.Range(righe[0], 9), righe);
+        Assert.Equal(Enumerable.Range(righe[0], 11), righe);
     }
 
     [Fact]
@@ -57,7 +57,7 @@ public class LeaderboardTest : Partita
         Assert.Equal((massimo - Container.anchoredPosition.y) / massimo, Lista.scrollbar.value, 3);
         Cmd("drag Scrollbar 400", "wait 1");
         Assert.Equal((1 - Lista.scrollbar.value) * massimo, Container.anchoredPosition.y, 1);
-        Assert.Equal(Enumerable.Range(Lista.posizioneRigaInAlto, 9), Righe());
+        Assert.Equal(Enumerable.Range(Lista.posizioneRigaInAlto, 11), Righe());
     }
 
     [Fact]
@@ -69,8 +69,22 @@ public class LeaderboardTest : Partita
             Container.anchoredPosition += new Vector2(0, spostamento);
             Cmd("wait 0.05");
             int alto = Mathf.CeilToInt(Container.anchoredPosition.y / Passo - 1.0001f);
-            Assert.Equal(Enumerable.Range(Lista.posizioneRigaInAlto, 9), Righe());
+            Assert.Equal(Enumerable.Range(Lista.posizioneRigaInAlto, 11), Righe());
             Assert.InRange(Lista.posizioneRigaInAlto, alto - 1, alto + 1);
+        }
+    }
+
+    [Fact]
+    public void InFondoSiVedeLUltimaRiga()
+    {
+        ApriComeGiocatore(60);
+        RectTransform viewport = Lista.viewportLeaderBoard;
+        foreach (string[] comandi in new[] { new[] { "drag Leaderboard 3000", "drag Leaderboard -300", "drag Leaderboard 3000" }, new[] { "drag Scrollbar 1000", "drag Scrollbar -1000" } })
+        {
+            foreach (string comando in comandi) Cmd(comando, "wait 3");
+            RigaLeaderboard ultima = Lista.GetComponentsInChildren<RigaLeaderboard>().SingleOrDefault(r => r.posizione == 59);
+            Assert.NotNull(ultima);
+            Assert.InRange(ultima.transform.position.y, viewport.position.y - ScenaLeaderboard.AltezzaViewport / 2, viewport.position.y + ScenaLeaderboard.AltezzaViewport / 2);
         }
     }
 

@@ -179,15 +179,17 @@ public class LivelloTest : Partita
     {
         Gioca();
         G.SetAiutoInvincibile(true);
-        Cmd("tap", "wait 1.5", "key Escape", "wait 0.3");
+        Cmd("tap", "wait 0.1", "key Escape", "wait 0.3");
         Assert.True(C.activity_Pausa.activeSelf && G.controllerLivelloManager.pausa && G.pausa);
         Assert.Equal(0, Time.timeScale);
-        float scala = G.playerTrans.localScale.z;
-        Cmd("tap", "wait 2");
-        Assert.Equal((1, scala), (G.passiFatti, G.playerTrans.localScale.z));
-        Cmd("click Riprendi", "wait 0.5");
+        var prima = (G.passiFatti, G.playerTrans.position.z, G.playerTrans.localScale.z, G.combo);
+        Cmd("tap", "wait 3");
+        Assert.Equal(prima, (G.passiFatti, G.playerTrans.position.z, G.playerTrans.localScale.z, G.combo));
+        Assert.Equal(0, Time.timeScale);
+        Cmd("click Riprendi", "wait 3");
         Assert.False(C.activity_Pausa.activeSelf || G.pausa);
         Assert.Equal(1, Time.timeScale);
+        Assert.Equal(0, G.combo);
     }
 
     [Fact]

@@ -56,6 +56,9 @@ public class NomeTest : Partita
         Cmd("click TastoCancellaTutto");
         Assert.Equal("", tastiera.stringaNome);
         Assert.False(tastiera.bottoneConferma.activeSelf);
+        Cmd("click TastoB", "click TastoC");
+        Assert.Equal(("BC", "C"), (tastiera.stringaNome, tastiera.lettere[21].text));
+        Cmd("click TastoCancellaTutto");
 
         for (int i = 0; i < tastiera.lunghezzaMassima; i++)
         {

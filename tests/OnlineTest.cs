@@ -80,6 +80,7 @@ public class OnlineTest : Partita
         Cmd("type Login/Password segreta", "click Login/Ok", "wait 0.5");
         Assert.Equal("Welcome back! Save loaded", C.promptManager.scrittaPrompt.text);
         Assert.Equal((77, 5, true), (C.soldi, C.livello, C.registrato));
+        Assert.Equal("77", Trova<UnityEngine.UI.Text>("MainMenu/Soldi").text);
     }
 
     [Fact]
@@ -105,6 +106,7 @@ public class OnlineTest : Partita
         Cmd("type Feedback/Testo Bel gioco", "click Feedback/Ok");
         Assert.Equal(new[] { "Bel gioco" }, server.suggerimenti);
         Assert.Equal("Grazie! / Thank you!", Trova<TMP_InputField>("Feedback/Testo").text);
+        Assert.DoesNotContain("[Ok", Host.Schermo());
         Cmd("wait 1.5");
         Assert.False(C.activity_Feedback.activeSelf);
         Assert.True(C.activity_MainMenu.activeSelf);

@@ -37,7 +37,7 @@ public class PromptTest : Partita
     }
 
     [Fact]
-    public void LaRisposta1DiValutaEseguecallbackValutaNo()
+    public void LeRisposteDiValutaEseguonoCallbackValutaNoECallbackValutaSi()
     {
         ConNome();
         LorrariaChat chat = LorrariaChat.Instance;
@@ -47,5 +47,11 @@ public class PromptTest : Partita
         Assert.False(chat.scrittaTesto.gameObject.activeSelf);
         Cmd("click Risposta1", "wait 0.3");
         Assert.False(chat.canvasLorrariaChat.activeSelf);
+        Assert.False(C.valutato);
+
+        chat.Prompt("Ti piace?", "No", "Sì", LorrariaChat.PromptType.Valuta);
+        Cmd("wait 0.3", "click Risposta2", "wait 0.3");
+        Assert.False(chat.canvasLorrariaChat.activeSelf);
+        Assert.True(C.valutato);
     }
 }
