@@ -81,7 +81,8 @@ public static class ScenaMenu
 		shopManager.suonoPochiSoldi = Suono("pochiSoldi");
 
 		// Set 3D del menu: anteprima della skin e decorazioni
-		GameObject set3D = Oggetto("Set3DMainMenu");
+		// Spento: Controller.EntraActivity lo accende con il menu principale, dopo aver caricato il salvataggio
+		GameObject set3D = Oggetto("Set3DMainMenu", null, false);
 		set3D.transform.position = new Vector3(1000, 0, 0);
 		controller.set3DMainMenu = set3D;
 		// Nel menu c'è un segnaposto con il tag del livello, senza il suo manager

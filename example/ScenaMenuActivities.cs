@@ -79,7 +79,9 @@ public static class ScenaMenuActivities
 		Bottone adMenu = Pulsante("VideoPremio", mainMenu.transform, "Guarda un video", "Watch a video", adManager.MostraRewardedAd);
 		adMenu.tag = "BottoneRewardedAd";
 		controller.scrittaRewardedAdReward = Scritta("PremioVideo", adMenu.transform);
-		UnityEventTools.AddPersistentListener(mainMenu.Con<CallbackOnEnable>().callbackOnEnable, adManager.RewardedAdIsReady);
+		CallbackOnEnable aperturaMenu = mainMenu.Con<CallbackOnEnable>();
+		UnityEventTools.AddPersistentListener(aperturaMenu.callbackOnEnable, adManager.RewardedAdIsReady);
+		UnityEventTools.AddPersistentListener(aperturaMenu.callbackOnEnable, controller.AggiornaScritteSoldi);
 
 		// Uscita
 		UnityEventTools.AddPersistentListener(Pulsante("Si", quit.transform, "Sì", "Yes").callbackTap, controller.Quit);
@@ -182,7 +184,9 @@ public static class ScenaMenuActivities
 		Entra(casa.callbackTap, controller, mainMenu);
 		Bottone adFine = Pulsante("VideoPremio", fineLivello.transform, "Guarda un video", "Watch a video", adManager.MostraRewardedAd);
 		adFine.tag = "BottoneRewardedAd";
-		UnityEventTools.AddPersistentListener(fineLivello.Con<CallbackOnEnable>().callbackOnEnable, adManager.RewardedAdIsReady);
+		CallbackOnEnable aperturaFineLivello = fineLivello.Con<CallbackOnEnable>();
+		UnityEventTools.AddPersistentListener(aperturaFineLivello.callbackOnEnable, adManager.RewardedAdIsReady);
+		UnityEventTools.AddPersistentListener(aperturaFineLivello.callbackOnEnable, controller.AggiornaScritteSoldi);
 		adManager.pulsantiRewardedAd = new[] { adMenu.gameObject, adFine.gameObject };
 
 		GameObject pausa = Activity("Pausa", "Pausa", "Paused");

@@ -73,6 +73,8 @@ public static class ScenaMenuShop
 		articolo.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 100);
 		Object.Destroy(articolo.GetComponentInChildren<Traduzione>());
 		ElementoShop elementoShop = articolo.gameObject.Con<ElementoShop>();
+		// Il modello ha i valori di una skin: le copie leggono lo stato degli aiuti solo dopo aver ricevuto tipo e indice
+		elementoShop.tipoItem = ElementoShop.TipoItem.ItemSkin;
 		elementoShop.scrittaNomeArticolo = ScrittaTMP("Nome", articolo.transform);
 		elementoShop.aloneEquipaggiamento = Oggetto("Alone", articolo.transform, false);
 		elementoShop.iconaArticolo = Ui("Icona", articolo.transform, 80, 80).Con<Image>();
@@ -92,7 +94,9 @@ public static class ScenaMenuShop
 		Bottone chiudiDettaglio = Pulsante("Chiudi", dettaglio.transform, "Chiudi", "Close");
 		Esci(chiudiDettaglio.callbackTap, controller, dettaglio);
 		Entra(chiudiDettaglio.callbackTap, controller, shop);
+		// Pochi soldi: i pacchi di monete si aprono sopra il negozio, che resta sotto
 		Esci(shopManager.callbackPochiSoldi, controller, dettaglio);
+		Entra(shopManager.callbackPochiSoldi, controller, shop);
 		Entra(shopManager.callbackPochiSoldi, controller, iap);
 	}
 }

@@ -32,6 +32,7 @@ public class LivelloTest : Partita
         Cmd("wait 1.5");
         Assert.Equal((2, 1, 8), (C.livello, C.partite, C.soldi));
         Assert.True(C.activity_MenuFineLivello.activeSelf);
+        Assert.Equal("8", Trova<UnityEngine.UI.Text>("MenuFineLivello/Soldi").text);
         Assert.Contains("<livello>2</livello>", C.Decode64(PlayerPrefs.GetString("saveFile").Split('*')[0]));
 
         Cmd("click Prossimo", "wait 3");

@@ -124,5 +124,13 @@ public class MenuTest : Partita
         Assert.Equal(ombra, GameObject.Find("Ombra").transform.position - anteprima.position);
         Assert.True(anteprima.GetChild(0).gameObject.activeSelf && !anteprima.GetChild(1).gameObject.activeSelf);
         Assert.Equal("MeshSkin0", anteprima.GetComponent<MeshFilter>().mesh.name);
+
+        C.skin[1] = true;
+        C.skinEquipaggiata = 1;
+        C.Salva();
+        Riavvia();
+        anteprima = GameObject.Find("AnteprimaSkin").transform;
+        Assert.True(anteprima.GetChild(1).gameObject.activeSelf && !anteprima.GetChild(0).gameObject.activeSelf);
+        Assert.Equal("MeshSkin1", anteprima.GetComponent<MeshFilter>().mesh.name);
     }
 }

@@ -45,6 +45,34 @@ public class ShopTest : Partita
     }
 
     [Fact]
+    public void InUnLivelloChiuderePacchiDopoPocheMoneteTornaAlloShopEChiuderloRiprende()
+    {
+        Gioca();
+        Cmd("click Aiuto", "wait 0.3", "click ElementoShop#1", "wait 0.3", "click Compra", "wait 0.5");
+        Assert.True(C.activity_IAP.activeSelf && C.activity_Shop.activeSelf && G.pausa);
+        Cmd("click IAP/Chiudi", "wait 0.5");
+        Assert.Contains("[Shop]", Host.Schermo());
+        Cmd("click Shop/Chiudi", "wait 0.5");
+        Assert.False(G.pausa || G.controllerLivelloManager.pausa);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void DopoUnRiavvioConUnAiutoEquipaggiatoSoloLaSkinInUsoESegnataENotteApreIlDettaglio()
+    {
+        ConNome();
+        C.aiuti[0] = C.aiutiEquipaggiati[0] = true;
+        C.AggiungiSoldi(2);
+        Riavvia();
+        Cmd("click Skin", "wait 0.3");
+        Assert.Contains("[ElementoShop: Classic equipped] | [ElementoShop: Crown] | [ElementoShop: Night]", Host.Schermo());
+        Cmd("click ElementoShop#3", "wait 0.3");
+        Assert.Equal((false, 0, 2), (C.skin[2], C.skinEquipaggiata, C.soldi));
+        Assert.True(C.activity_DettaglioShop.activeSelf);
+        Assert.Equal("Night", C.shopManager.scrittaTitolo.text);
+    }
+
+    [Fact]
     public void UnAiutoCompratoInUnLivelloAgisceSubitoSiAlternaESiTogliDopoLaVittoria()
     {
         Gioca();
