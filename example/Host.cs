@@ -179,13 +179,10 @@ public static class Host
 		{
 			testo.AppendLine($"coins {controller.soldi}  level {controller.livello}  name '{controller.nomeGiocatore}'  games {controller.partite}  launches {controller.accensioni}");
 		}
-		foreach (GameObject radice in Engine.Roots())
+		// Ogni canvas acceso, a qualunque profondità
+		foreach (Canvas canvas in Engine.Roots().SelectMany(Attivi).Select(o => o.GetComponent<Canvas>()).Where(c => c != null && c.enabled))
 		{
-			if (radice.GetComponent<Canvas>() == null || !radice.GetComponent<Canvas>().enabled)
-			{
-				continue;
-			}
-			foreach (GameObject pannello in Pannelli(radice))
+			foreach (GameObject pannello in Pannelli(canvas.gameObject))
 			{
 				string contenuto = string.Join(" | ", Elementi(pannello, true));
 				testo.AppendLine($"[{Nome(pannello)}] {contenuto}");
@@ -212,7 +209,7 @@ public static class Host
 
 	static IEnumerable<GameObject> Pannelli(GameObject radice)
 	{
-		if (radice.GetComponent<LeaderboardManager>() || radice.GetComponent<LorrariaChat>())
+		if (radice.GetComponent<LeaderboardManager>() || radice.transform.parent && radice.transform.parent.GetComponent<LorrariaChat>())
 		{
 			return Attivi(radice).Take(1);
 		}

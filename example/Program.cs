@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -7,11 +8,23 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-	public static void Main()
+	public static void Main(string[] args)
 	{
 		PlayerPrefs.FilePath = Path.Combine(Environment.CurrentDirectory, "PlayerPrefs.txt");
-		ServerGioco server = ServerGioco.Avvia();
-		ScenaMenu.urlServer = server.Url;
+		// "offline": nessun server, il gioco resta sull'indirizzo chiuso di ScenaMenu.urlServer
+		if (!args.Contains("offline"))
+		{
+			ServerGioco server = ServerGioco.Avvia(Path.Combine(Environment.CurrentDirectory, "ServerGioco.txt"));
+			ScenaMenu.urlServer = server.Url;
+		}
+		// Accelerometro, Slide o Rotate: il modo di input del livello
+		foreach (string argomento in args)
+		{
+			if (Enum.TryParse(argomento, out GameController.TipoInput tipo))
+			{
+				ScenaGioco.tipoInput = tipo;
+			}
+		}
 		Host.Avvia();
 		Console.Write(Host.Schermo());
 		string riga;

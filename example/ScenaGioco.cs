@@ -17,6 +17,9 @@ public static class ScenaGioco
 	public const int Spicchi = 12;
 	public static readonly int[] VarchiPrefab = { 6, 6, 5, 5, 4, 4, 3, 3 };
 
+	/// <summary>Il modo di input del livello, scelto all'avvio</summary>
+	public static GameController.TipoInput tipoInput = GameController.TipoInput.PickPick;
+
 	public static void Costruisci()
 	{
 		GameObject radice = Oggetto("Gioco");
@@ -27,7 +30,7 @@ public static class ScenaGioco
 		ControllerLivelloManager manager = oggettoManager.Con<ControllerLivelloManager>();
 
 		GameController gioco = Oggetto("GameController", radice.transform).Con<GameController>();
-		gioco.tipoInput = GameController.TipoInput.PickPick;
+		gioco.tipoInput = tipoInput;
 		gioco.controllerLivelloManager = manager;
 		gioco.numeroOstacoli = 8;
 		gioco.bpm = 0.25f;

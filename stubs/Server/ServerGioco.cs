@@ -1,5 +1,6 @@
 // Stand-in for the game's online server: every path InternetManager calls, over HTTP on 127.0.0.1 on a
-// free port, answering from its own data in memory, seeded from a plain text file of players.
+// free port, answering from its own data in memory, seeded from a plain text file of players; given a data
+// file, it starts from that file when present and writes its data there after each request that changes them.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -30,18 +31,23 @@ public class ServerGioco : IDisposable
     readonly HttpListener listener = new HttpListener();
     readonly object blocco = new object();
     int prossimoId = 1;
+    readonly string fileDati;
+    string datiScritti;
 
     /// <summary>The address the game's urlSitoObvalix points at.</summary>
     public string Url { get; }
 
-    public ServerGioco(string fileGiocatori)
+    public ServerGioco(string fileGiocatori, string fileDati = null)
     {
-        foreach (string riga in File.ReadAllLines(fileGiocatori).Where(r => r.Length > 0 && !r.StartsWith("#")))
+        this.fileDati = fileDati;
+        if (fileDati != null && File.Exists(fileDati)) Leggi();
+        else foreach (string riga in File.ReadAllLines(fileGiocatori).Where(r => r.Length > 0 && !r.StartsWith("#")))
         {
             string[] c = riga.Split('|');
             DateTime visita = DateTime.ParseExact(c[4], "yyyy-MM-dd", CultureInfo.InvariantCulture);
             giocatori.Add(new Giocatore { id = (prossimoId++).ToString(), nome = c[0], punteggio = int.Parse(c[1]), avatar = int.Parse(c[2]), moneteInAttesa = int.Parse(c[3]), ultimaVisita = visita, dataPunteggio = visita });
         }
+        datiScritti = Dati();
         TcpListener sonda = new TcpListener(IPAddress.Loopback, 0);
         sonda.Start();
         int porta = ((IPEndPoint)sonda.LocalEndpoint).Port;
@@ -52,8 +58,32 @@ public class ServerGioco : IDisposable
         new Thread(Ascolta) { IsBackground = true }.Start();
     }
 
-    /// <summary>Starts it with the seed file shipped beside the program.</summary>
-    public static ServerGioco Avvia() => new ServerGioco(Path.Combine(AppContext.BaseDirectory, "giocatori.txt"));
+    /// <summary>Starts it with the seed file shipped beside the program, or with the data file when there is one.</summary>
+    public static ServerGioco Avvia(string fileDati = null) => new ServerGioco(Path.Combine(AppContext.BaseDirectory, "giocatori.txt"), fileDati);
+
+    static string Riga(params object[] valori) => string.Join("\t", valori.Select(v => Uri.EscapeDataString(Convert.ToString(v, CultureInfo.InvariantCulture) ?? "")));
+
+    /// <summary>One line for the next id, then one per player, account and suggestion, tab-separated and escaped.</summary>
+    string Dati() => string.Join("\n", new[] { Riga("prossimoId", prossimoId) }
+        .Concat(giocatori.Select(g => Riga("giocatore", g.id, g.nome, g.punteggio, g.avatar, g.moneteInAttesa, g.ultimaVisita.ToString("o"), g.dataPunteggio.ToString("o"))))
+        .Concat(account.Values.Select(a => Riga("account", a.mail, a.password, a.nome, a.id, a.salvataggio, a.avatar)))
+        .Concat(suggerimenti.Select(s => Riga("suggerimento", s))));
+
+    void Leggi()
+    {
+        foreach (string[] c in File.ReadAllText(fileDati).Split('\n').Where(r => r.Length > 0).Select(r => r.Split('\t').Select(Uri.UnescapeDataString).ToArray()))
+        {
+            switch (c[0])
+            {
+                case "prossimoId": prossimoId = int.Parse(c[1]); break;
+                case "giocatore": giocatori.Add(new Giocatore { id = c[1], nome = c[2], punteggio = int.Parse(c[3]), avatar = int.Parse(c[4]), moneteInAttesa = int.Parse(c[5]), ultimaVisita = Data(c[6]), dataPunteggio = Data(c[7]) }); break;
+                case "account": account[c[1]] = new Account { mail = c[1], password = c[2], nome = c[3], id = c[4], salvataggio = c[5], avatar = int.Parse(c[6]) }; break;
+                case "suggerimento": suggerimenti.Add(c[1]); break;
+            }
+        }
+    }
+
+    static DateTime Data(string testo) => DateTime.Parse(testo, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 
     public void Dispose() { try { listener.Stop(); listener.Close(); } catch (ObjectDisposedException) { } }
 
@@ -70,6 +100,11 @@ public class ServerGioco : IDisposable
             lock (blocco)
             {
                 risposta = Rispondi(contesto.Request.Url.AbsolutePath.Split('/').Last(), campi);
+                if (fileDati != null && Dati() is string nuovi && nuovi != datiScritti)
+                {
+                    File.WriteAllText(fileDati, nuovi);
+                    datiScritti = nuovi;
+                }
             }
             if (risposta == null) { stato = 404; risposta = "Not Found"; }
             byte[] dati = Encoding.UTF8.GetBytes(risposta);
