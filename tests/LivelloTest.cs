@@ -194,13 +194,17 @@ public class LivelloTest : Partita
     }
 
     [Fact]
-    public void AiutoInPausaApreGliAiutiEUscireRiprende()
+    public void AiutoInPausaApreGliAiutiPocheMoneteApronoIPacchiSopraEUscireRiprende()
     {
         Gioca();
         Cmd("click Aiuto", "wait 0.3");
         Assert.True(C.activity_Shop.activeSelf && G.pausa);
         Assert.False(C.activity_Pausa.activeSelf);
         Assert.Contains("Invincible", Host.Schermo());
+        Cmd("click ElementoShop#1", "wait 0.3", "click Compra", "wait 0.5");
+        Assert.True(C.activity_IAP.activeSelf && C.activity_Shop.activeSelf && G.pausa);
+        Cmd("click IAP/Chiudi", "wait 0.5");
+        Assert.Contains("[Shop]", Host.Schermo());
         Cmd("click Shop/Chiudi", "wait 0.5");
         Assert.False(G.pausa || G.controllerLivelloManager.pausa);
         Assert.Equal(1, Time.timeScale);

@@ -45,19 +45,6 @@ public class ShopTest : Partita
     }
 
     [Fact]
-    public void InUnLivelloChiuderePacchiDopoPocheMoneteTornaAlloShopEChiuderloRiprende()
-    {
-        Gioca();
-        Cmd("click Aiuto", "wait 0.3", "click ElementoShop#1", "wait 0.3", "click Compra", "wait 0.5");
-        Assert.True(C.activity_IAP.activeSelf && C.activity_Shop.activeSelf && G.pausa);
-        Cmd("click IAP/Chiudi", "wait 0.5");
-        Assert.Contains("[Shop]", Host.Schermo());
-        Cmd("click Shop/Chiudi", "wait 0.5");
-        Assert.False(G.pausa || G.controllerLivelloManager.pausa);
-        Assert.Equal(1, Time.timeScale);
-    }
-
-    [Fact]
     public void DopoUnRiavvioConUnAiutoEquipaggiatoSoloLaSkinInUsoESegnataENotteApreIlDettaglio()
     {
         ConNome();
