@@ -85,8 +85,6 @@ public static class ScenaMenu
 		GameObject set3D = Oggetto("Set3DMainMenu", null, false);
 		set3D.transform.position = new Vector3(1000, 0, 0);
 		controller.set3DMainMenu = set3D;
-		// Nel menu c'è un segnaposto con il tag del livello, senza il suo manager
-		Oggetto("SegnapostoLivello", set3D.transform).tag = "ControllerLivello";
 		GameObject anteprima = Oggetto("AnteprimaSkin", set3D.transform);
 		anteprima.transform.localPosition = new Vector3(0, 1, 0);
 		SkinSetter skinSetter = anteprima.Con<SkinSetter>();
@@ -148,6 +146,9 @@ public static class ScenaMenu
 		chat.objRisposta2 = risposta2.gameObject;
 		chat.scrittaRisposta1 = risposta1.GetComponentInChildren<Text>();
 		chat.scrittaRisposta2 = risposta2.GetComponentInChildren<Text>();
+		// Le risposte le scrive Prompt
+		Object.Destroy(chat.scrittaRisposta1.GetComponent<Traduzione>());
+		Object.Destroy(chat.scrittaRisposta2.GetComponent<Traduzione>());
 		UnityEventTools.AddPersistentListener(chat.callbackValutaNo, chat.Esci);
 		UnityEventTools.AddBoolPersistentListener(chat.callbackValutaSi, controller.SetValutato, true);
 		UnityEventTools.AddPersistentListener(chat.callbackValutaSi, chat.Esci);

@@ -13,7 +13,7 @@ public class Activity_Shop : MonoBehaviour{
     {
         // This acts only while a level controller exists, and calls the same Pausa as the pause
         // screen.
-        if (GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>())
+        if (GameObject.FindGameObjectWithTag("ControllerLivello") && GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>())
         {
             GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>().Pausa();
         }

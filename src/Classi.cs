@@ -117,7 +117,7 @@ public static class Parser {
     /// <returns></returns>
     public static ClasseRigaLeaderboard[] GiocatoriScaricati(string stringa) {
         // divide ogni riga del leaderboard separata dai *
-        string[] campos = stringa.Split('*');
+        string[] campos = stringa.Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
         // trim every riga
         for (int i = 0; i < campos.Length; i++) {
             campos[i] = campos[i].Trim('*');

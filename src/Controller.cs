@@ -303,20 +303,20 @@ public class Controller : Singleton<Controller> {
 		if (leaderboardIstance.GetComponent<TransizioniUI>())
 			leaderboardIstance.GetComponent<TransizioniUI>().Scompari(true);
 
-		coroutineEsciLeaderboard = StartCoroutine(EsciLeaderboardCoroutine());
+		coroutineEsciLeaderboard = StartCoroutine(EsciLeaderboardCoroutine(leaderboardIstance));
 	}
 
-	private IEnumerator EsciLeaderboardCoroutine()
+	private IEnumerator EsciLeaderboardCoroutine(GameObject leaderboard)
 	{
-		if (leaderboardIstance.GetComponent<TransizioniUI>() && 
-			leaderboardIstance.GetComponent<TransizioniUI>().animazioneInUscita)
+		if (leaderboard.GetComponent<TransizioniUI>() && 
+			leaderboard.GetComponent<TransizioniUI>().animazioneInUscita)
 		{
-			while (leaderboardIstance.activeSelf)
+			while (leaderboard.activeSelf)
 			{
 				yield return 0;
 			}
 		}
-		Destroy(leaderboardIstance);
+		Destroy(leaderboard);
 	}
 
 	// Entra in un activity

@@ -13,7 +13,9 @@ public class ControllerLivelloManager : MonoBehaviour {
 	[SerializeField]
 	private int punteggio;
 	[SerializeField]
-	private float salt, punteggioFalso;
+	private float salt;
+	[SerializeField]
+	private double punteggioFalso;
 
 	[Header("References")]
 	public GameObject pulsantePausa;
@@ -64,7 +66,7 @@ public class ControllerLivelloManager : MonoBehaviour {
 	}
 
 	void Update () {
-		if (Input.GetKeyDown(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape) && controller)
 		{
 			if (!controller.activity_Shop.activeSelf && !controller.activity_DettaglioShop.activeSelf
 			    && !controller.activity_Pausa.activeSelf)
@@ -77,12 +79,12 @@ public class ControllerLivelloManager : MonoBehaviour {
 	public void AumentaPunteggio (int punti)
 	{
 		punteggio += punti;
-		punteggioFalso += salt * punti;
+		punteggioFalso += (double) salt * punti;
 	}
 
 	public bool PunteggioCraccato ()
 	{
-		if (!Mathf.Approximately(punteggio * salt, punteggioFalso))
+		if (!Mathf.Approximately(punteggio * salt, (float) punteggioFalso))
 		{
 			return true;
 		}

@@ -130,6 +130,7 @@ public class LorrariaChat : Singleton<LorrariaChat>
         }
 
         CambiaScritta(domanda);
+        CambiaRisposte(risposta1, risposta2);
 
         if (isAnimating)
         {
@@ -224,7 +225,8 @@ public class LorrariaChat : Singleton<LorrariaChat>
 
     private void CambiaRisposte(string risposta1, string risposta2)
     {
-
+        scrittaRisposta1.text = risposta1;
+        scrittaRisposta2.text = risposta2;
     }
 
     private void CambiaFaccia(Espressione espressione)

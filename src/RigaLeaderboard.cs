@@ -91,5 +91,9 @@ public class RigaLeaderboard : MonoBehaviour
         // arrives.
         SetNome("__");
         SetPunteggio(0);
+        if (sfondo.color == leaderboardManager.coloreNomeGiocatore)
+        {
+            sfondo.color = leaderboardManager.coloreNomiAltriGiocatori;
+        }
     }
 }

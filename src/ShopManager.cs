@@ -172,7 +172,7 @@ public class ShopManager : Singleton<ShopManager> {
                 elementoShop.comprato = true;
                 elementoShop.Equipaggia(true);
                 // se si è in un livello, setto il valore nello script di livello
-                if (GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>()) {
+                if (GameObject.FindGameObjectWithTag("ControllerLivello") && GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>()) {
                     GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>().SetAiuto(elementoShop.idItem);
                 }
             }
@@ -210,7 +210,7 @@ public class ShopManager : Singleton<ShopManager> {
             controller.aiutiEquipaggiati[elementoShop.idItem] = !controller.aiutiEquipaggiati[elementoShop.idItem];
             elementoShop.Equipaggia(controller.aiutiEquipaggiati[elementoShop.idItem]);
             // se si è in un livello, setto il valore nello script di livello
-            if (GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>()) {
+            if (GameObject.FindGameObjectWithTag("ControllerLivello") && GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>()) {
                 GameObject.FindGameObjectWithTag("ControllerLivello").GetComponent<ControllerLivelloManager>().SetAiuto(elementoShop.idItem);
             }
         }else if (elementoShop.tipoItem == ElementoShop.TipoItem.ItemSkin){

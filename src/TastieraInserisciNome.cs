@@ -164,6 +164,10 @@ public class TastieraInserisciNome : MonoBehaviour
 				bottoneConferma.SetActive(true);
 			}
 		}
+		else if(bottoneConferma.activeSelf)
+		{
+			bottoneConferma.SetActive(false);
+		}
 	}
 	
 	

@@ -231,6 +231,11 @@ public class LivelloTest : Partita
         manager.AumentaPunteggio(10);
         manager.AumentaPunteggio(5);
         Assert.False(manager.PunteggioCraccato());
+        for (int i = 0; i < 1000; i++)
+        {
+            manager.AumentaPunteggio(3);
+        }
+        Assert.False(manager.PunteggioCraccato());
         typeof(ControllerLivelloManager).GetField("punteggio", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, 999);
         Assert.True(manager.PunteggioCraccato());
     }

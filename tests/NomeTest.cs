@@ -59,6 +59,12 @@ public class NomeTest : Partita
         Cmd("click TastoB", "click TastoC");
         Assert.Equal(("BC", "C"), (tastiera.stringaNome, tastiera.lettere[21].text));
         Cmd("click TastoCancellaTutto");
+        tastiera.lunghezzaMinima = 3;
+        Cmd("click TastoA", "click TastoB", "click TastoC");
+        Assert.True(tastiera.bottoneConferma.activeSelf);
+        Cmd("click TastoCancella");
+        Assert.False(tastiera.bottoneConferma.activeSelf);
+        Cmd("click TastoCancellaTutto");
 
         for (int i = 0; i < tastiera.lunghezzaMassima; i++)
         {

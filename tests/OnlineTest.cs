@@ -152,6 +152,7 @@ public class OnlineTest : Partita
         ClasseRigaLeaderboard[] righe = Parser.GiocatoriScaricati("0_Luca_42_1*1_Sara_x_2");
         Assert.Equal((0, "Luca", 42, 1), (righe[0].posizione, righe[0].nome, righe[0].bestScore, righe[0].avatar));
         Assert.Equal((1, "Sara", 0, 2), (righe[1].posizione, righe[1].nome, righe[1].bestScore, righe[1].avatar));
+        Assert.Equal(2, Parser.GiocatoriScaricati("0_Luca_42_1*1_Sara_x_2*").Length);
         Assert.Equal(-1, new ClasseRigaLeaderboard().posizione);
     }
 }

@@ -43,7 +43,7 @@ public class PromptTest : Partita
         LorrariaChat chat = LorrariaChat.Instance;
         chat.Prompt("Ti piace?", "No", "Sì", LorrariaChat.PromptType.Valuta);
         Cmd("wait 0.3");
-        Assert.Equal("Ti piace?", chat.scrittaDomanda.text);
+        Assert.Equal(("Ti piace?", "No", "Sì"), (chat.scrittaDomanda.text, chat.scrittaRisposta1.text, chat.scrittaRisposta2.text));
         Assert.False(chat.scrittaTesto.gameObject.activeSelf);
         Cmd("click Risposta1", "wait 0.3");
         Assert.False(chat.canvasLorrariaChat.activeSelf);

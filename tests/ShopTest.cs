@@ -82,6 +82,18 @@ public class ShopTest : Partita
     }
 
     [Fact]
+    public void UnAiutoCompratoEAlternatoFuoriDaUnLivelloToglieLeMoneteEChiudeLoShop()
+    {
+        NelloShop("Aiuti", 200);
+        Cmd("click ElementoShop#1", "wait 0.3", "click Compra", "wait 0.3");
+        Assert.Equal((true, true, 50), (C.aiuti[0], C.aiutiEquipaggiati[0], C.soldi));
+        Cmd("click ElementoShop#1");
+        Assert.False(C.aiutiEquipaggiati[0]);
+        Cmd("click Shop/Chiudi", "wait 0.5");
+        Assert.False(C.activity_Shop.activeSelf);
+    }
+
+    [Fact]
     public void LoShopMostraLaSezioneGiustaEMoneteFinoAQuandoCeDaComprare()
     {
         NelloShop("Aiuti", 0);
