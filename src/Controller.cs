@@ -96,7 +96,7 @@ public class Controller : Singleton<Controller> {
 	private Coroutine coroutineEsciActivity;
 	private Coroutine coroutineEsciLeaderboard;
 	private AsyncOperation caricamentoScenaGioco;
-	private GameObject leaderboardIstance;
+	private GameObject istanzaLeaderboard;
 	private Text[] scritteSoldi;
 
 	[Header("Singleton")]
@@ -285,25 +285,25 @@ public class Controller : Singleton<Controller> {
 	public void EntraLeaderboard(float x = 0, float y = 0, float posX = 0, float posY = 0)
 	{
 		// Se c'è già una leaderboard instanziata, l'esce
-		if (leaderboardIstance)
+		if (istanzaLeaderboard)
 		{
 			EsciLeaderboard();
 		}
 		internetManager.AssegnaPosizioneLeaderboard(x, y, posX, posY);
-		leaderboardIstance = Instantiate(leaderboardPrefab, Vector3.zero, Quaternion.identity);
-		leaderboardIstance.SetActive(true);
+		istanzaLeaderboard = Instantiate(leaderboardPrefab, Vector3.zero, Quaternion.identity);
+		istanzaLeaderboard.SetActive(true);
 	}
 
 	public void EsciLeaderboard()
 	{
-		if (!leaderboardIstance) return;
+		if (!istanzaLeaderboard) return;
 
 		if (coroutineEsciLeaderboard != null)
 			StopCoroutine(coroutineEsciLeaderboard);
-		if (leaderboardIstance.GetComponent<TransizioniUI>())
-			leaderboardIstance.GetComponent<TransizioniUI>().Scompari(true);
+		if (istanzaLeaderboard.GetComponent<TransizioniUI>())
+			istanzaLeaderboard.GetComponent<TransizioniUI>().Scompari(true);
 
-		coroutineEsciLeaderboard = StartCoroutine(EsciLeaderboardCoroutine(leaderboardIstance));
+		coroutineEsciLeaderboard = StartCoroutine(EsciLeaderboardCoroutine(istanzaLeaderboard));
 	}
 
 	private IEnumerator EsciLeaderboardCoroutine(GameObject leaderboard)
@@ -393,7 +393,7 @@ public class Controller : Singleton<Controller> {
 	{
 		scrittaLivelloSharing.text = livello.ToString();
 		scrittaNomeGiocatoreSharing.text = nomeGiocatore;
-		leaderboardIstance.SetActive(false);
+		istanzaLeaderboard.SetActive(false);
 		containerActivities.GetComponent<Canvas>().enabled = false;
 		activity_SharingSet.SetActive(true);
 	}
@@ -401,7 +401,7 @@ public class Controller : Singleton<Controller> {
 	public void EsciSharingSet()
 	{
 		containerActivities.GetComponent<Canvas>().enabled = true;
-		leaderboardIstance.SetActive(true);
+		istanzaLeaderboard.SetActive(true);
 		activity_SharingSet.SetActive(false);
 	}
 
@@ -488,9 +488,7 @@ public class Controller : Singleton<Controller> {
 
 	private string BoolToString(bool val)
 	{
-		string res = val ? "1" : "0";
-		return res;
-
+		return val ? "1" : "0";
 	}
 
 	// overload

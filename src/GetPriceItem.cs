@@ -18,12 +18,12 @@ public class GetPriceItem : MonoBehaviour
 		string localisedPrice = m_StoreController.products.WithID (idItemIAP).metadata.localizedPriceString;
 
 		//se il TMP è connesso lo setto
-		if ((bool) GetComponent<TMP_Text>())
+		if (GetComponent<TMP_Text>())
 		{
 			GetComponent<TMP_Text>().text =  localisedPrice;
 		}
 
-		if ((bool) GetComponent<Text>())
+		if (GetComponent<Text>())
 		{
 			GetComponent<Text>().text =  localisedPrice;
 		}

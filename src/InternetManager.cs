@@ -341,9 +341,6 @@ public class InternetManager : Singleton<InternetManager>
         // Faccio in modo che non scelga valori più alti del numero giocatori leaderboard
         primoDaScaricare = Mathf.Clamp(primoDaScaricare, 0, numeroGiocatoriLeaderboard);
 
-        // Backup da inserire per non alterare il primoDaScaricare
-        int primoDaScaricareBackup = primoDaScaricare;
-
        
 
 
@@ -353,9 +350,6 @@ public class InternetManager : Singleton<InternetManager>
             // il numero di giocatori di scaricare sarà la rimanenza
             giocatoriDaScaricare = numeroGiocatoriLeaderboard - primoDaScaricare;
         }
-
-        // Backup da inserire per non alterare i giocatori da scaricare
-        int giocatoriDaScaricareBackup = giocatoriDaScaricare;
 
         //--------------------------------
 
@@ -404,13 +398,8 @@ public class InternetManager : Singleton<InternetManager>
         }
 
         // Calcola giocatori da scaricare
-        primoDaScaricareBackup = primaPosizioneVuota;
-        giocatoriDaScaricareBackup = ultimaPosizioneCompleta - primaPosizioneVuota;
-        
-
-        // Ritorna i valori backup nei valori da mandare nel DB
-        primoDaScaricare = primoDaScaricareBackup;
-        giocatoriDaScaricare = giocatoriDaScaricareBackup;
+        primoDaScaricare = primaPosizioneVuota;
+        giocatoriDaScaricare = ultimaPosizioneCompleta - primaPosizioneVuota;
 
         // Se mancano giocatori da scaricare esco dal metodo
         if (giocatoriDaScaricare <= 0)
@@ -559,7 +548,7 @@ public class InternetManager : Singleton<InternetManager>
                 // Carica il salvataggio cloud 
                 controller.CaricaDaCloud(www.text);
 
-                Debug.Log(("Login OK"));
+                Debug.Log("Login OK");
             }
         }
     }
@@ -729,11 +718,9 @@ public class InternetManager : Singleton<InternetManager>
 
             int risultatoParse;
 
-            bool parseOk = int.TryParse(www.text, out risultatoParse);
-
-            if (parseOk)
+            if (int.TryParse(www.text, out risultatoParse))
             {
-                controller.pendantMoney = int.Parse(www.text);
+                controller.pendantMoney = risultatoParse;
             }
             else
             {

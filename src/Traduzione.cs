@@ -21,12 +21,12 @@ public class Traduzione : MonoBehaviour
 	void Start ()
 	{	
 		// Each text kind is looked up once; Traduci only writes to those found.
-		if((bool) GetComponent<Text>())
+		if(GetComponent<Text>())
 		{
 			scritta = GetComponent<Text>();
 		}
 		
-		if((bool) GetComponent<TMP_Text>())
+		if(GetComponent<TMP_Text>())
 		{
 			scrittaTMP = GetComponent<TMP_Text>();
 		}
@@ -44,13 +44,13 @@ public class Traduzione : MonoBehaviour
 		switch (Controller.Instance.lingua)
 		{
 			case SystemLanguage.English :
-				if((bool)scritta)
+				if(scritta)
 				{
 					scritta.text = ENG;
 					if(resizeENG != 0)
 						scritta.fontSize = resizeENG;
 				}
-				if((bool)scrittaTMP)
+				if(scrittaTMP)
 				{
 					scrittaTMP.text = ENG;
 					if(resizeENG != 0)
@@ -59,13 +59,13 @@ public class Traduzione : MonoBehaviour
 				break;
 			
 			case SystemLanguage.Italian :
-				if((bool)scritta)
+				if(scritta)
 				{
 					scritta.text = ITA;
 					if(resizeITA != 0)
 						scritta.fontSize = resizeITA;
 				}
-				if((bool)scrittaTMP)
+				if(scrittaTMP)
 				{
 					scrittaTMP.text = ITA;
 					if(resizeITA != 0)
@@ -75,13 +75,13 @@ public class Traduzione : MonoBehaviour
 			
 			// Any language other than Italian uses the English text and size.
 			default :
-				if((bool)scritta)
+				if(scritta)
 				{
 					scritta.text = ENG;
 					if(resizeENG != 0)
 						scritta.fontSize = resizeENG;
 				}
-				if((bool)scrittaTMP)
+				if(scrittaTMP)
 				{
 					scrittaTMP.text = ENG;
 					if(resizeENG != 0)
