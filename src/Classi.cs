@@ -83,31 +83,31 @@ public static class Parser {
     /// <returns></returns>
     public static ClasseRigaLeaderboard RigaLeaderboard(string stringa) {
         // divide ogni campo separato dai _
-        string[] campos = stringa.Split('_');
+        string[] campi = stringa.Split('_');
         // The row needs at least four fields separated by '_'. A '_' inside the name would shift
         // the later fields, which is why the name screen removes that character.
-        string campo_posizione = campos[0];
-        string campo_nome = campos[1];
-        string campo_bestscore = campos[2];
-        string campo_characterId = campos[3];
+        string campo_posizione = campi[0];
+        string campo_nome = campi[1];
+        string campo_bestscore = campi[2];
+        string campo_characterId = campi[3];
         // trim every field
         campo_posizione = campo_posizione.Trim('_');
         campo_nome = campo_nome.Trim('_');
         campo_bestscore = campo_bestscore.Trim('_');
         campo_characterId = campo_characterId.Trim('_');
-        ClasseRigaLeaderboard self = new ClasseRigaLeaderboard();
+        ClasseRigaLeaderboard riga = new ClasseRigaLeaderboard();
         // set every field
-        self.posizione = int.Parse(campo_posizione);
-        self.nome = campo_nome;
+        riga.posizione = int.Parse(campo_posizione);
+        riga.nome = campo_nome;
         int best;
         if (int.TryParse(campo_bestscore, out best)) {
-            self.bestScore = best;
+            riga.bestScore = best;
         }
         else {
-            self.bestScore = 0;
+            riga.bestScore = 0;
         }
-        self.avatar = int.Parse(campo_characterId);
-        return self;
+        riga.avatar = int.Parse(campo_characterId);
+        return riga;
     }
 
     /// <summary>
@@ -117,16 +117,16 @@ public static class Parser {
     /// <returns></returns>
     public static ClasseRigaLeaderboard[] GiocatoriScaricati(string stringa) {
         // divide ogni riga del leaderboard separata dai *
-        string[] campos = stringa.Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] righeTesto = stringa.Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
         // trim every riga
-        for (int i = 0; i < campos.Length; i++) {
-            campos[i] = campos[i].Trim('*');
+        for (int i = 0; i < righeTesto.Length; i++) {
+            righeTesto[i] = righeTesto[i].Trim('*');
         }
-        ClasseRigaLeaderboard[] colonne = new ClasseRigaLeaderboard[campos.Length];
-        for (int i = 0; i < colonne.Length; i++) {
-            colonne[i] = new ClasseRigaLeaderboard(campos[i]);
+        ClasseRigaLeaderboard[] righe = new ClasseRigaLeaderboard[righeTesto.Length];
+        for (int i = 0; i < righe.Length; i++) {
+            righe[i] = new ClasseRigaLeaderboard(righeTesto[i]);
         }
-        return colonne;
+        return righe;
     }
 }
 #endregion

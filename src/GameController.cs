@@ -562,10 +562,10 @@ public class GameController : MonoBehaviour
           LeanTween.scale(scrittaCombo.gameObject, Vector3.one * 0.5f, 0.2f).setEase(LeanTweenType.easeInBack).setIgnoreTimeScale(true);
     }
 
-    public void ScalaGiocatore(float scal){
-        playerTrans.localScale = Vector3.one * scal ;
+    public void ScalaGiocatore(float scala){
+        playerTrans.localScale = Vector3.one * scala ;
         // Trail width follows scale: scale 0.5 gives width 0.1.
-        trail.widthMultiplier = scal * 0.2f;
+        trail.widthMultiplier = scala * 0.2f;
     }
 
     IEnumerator ScalaMeshNormale()

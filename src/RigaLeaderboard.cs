@@ -77,11 +77,11 @@ public class RigaLeaderboard : MonoBehaviour
         scrittaPunteggio.text = score.ToString();
     }
 
-    void SetImmagine(int imm = 0)
+    void SetImmagine(int avatar = 0)
     {
         // The avatar value indexes the skin icon array, so it must lie within the shop's skin
         // count.
-        immagineAvatar.sprite = leaderboardManager.immaginiAvatar[imm];
+        immagineAvatar.sprite = leaderboardManager.immaginiAvatar[avatar];
     }
 
     public void Resetta(int pos)

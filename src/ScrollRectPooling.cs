@@ -572,9 +572,9 @@ public class ScrollRectPooling : MonoBehaviour, IDragHandler, IEndDragHandler, I
         }
     }
 
-    public void SetScrollbarPremuta(bool bol)
+    public void SetScrollbarPremuta(bool premuta)
     {
-        scrollbarPremuta = bol;
+        scrollbarPremuta = premuta;
     }
 
     public void GoToPosition(int posizione, float tempo = .5f)
